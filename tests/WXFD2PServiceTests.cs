@@ -135,12 +135,19 @@ namespace WXFD2P.Tests
             Assert.False(service.Transform(Path.Combine(Folder, "missing", "out.pdf")));
             Assert.Equal(3, service.GetErrorCode());
             Assert.Equal(string.Format(Resource.ERROR_CONVERSION, source), service.GetErrorDescription());
+
+            // Without a source file the background thread fails, which is reported, not thrown.
+            service = new WXFD2PService();
+            Assert.False(service.Transform(Path.Combine(Folder, "none.pdf")));
+            Assert.Equal(3, service.GetErrorCode());
         }
 
         [Fact]
         public void AbortEndsRunningTransform()
         {
             WXFD2PService service = Open(Sample("docx"));
+            // An earlier success must not stand for the aborted conversion.
+            Assert.True(service.Transform(Path.Combine(Folder, "before-abort.pdf")));
             // A high resolution keeps the page rendering busy long enough to be aborted.
             service.SetPDFResolution(1200);
             string output = Path.Combine(Folder, "aborted.pdf");

@@ -80,6 +80,8 @@ namespace WXFD2P
         {
             try
             {
+                // Cleared first, so an aborted run does not return an earlier run's success.
+                transResult = false;
                 TransParam param = new TransParam(outputFile, isReadonly, removeWordComments);
                 transThrd = new Thread(new ParameterizedThreadStart(DoTransform));
                 transThrd.IsBackground = true;
@@ -143,14 +145,24 @@ namespace WXFD2P
         /// </summary>
         public void DoTransform(object transParam)
         {
-            // Thread entry for Transform; the result is passed back through transResult.
+            // Thread entry for Transform; the result is passed back through transResult. Nothing
+            // catches an exception on this thread, so a missing converter (no SetSourceFile yet) or
+            // one that throws is reported here as a conversion error; an abort still ends the thread.
             TransParam param = transParam as TransParam;
-            if (!convert.Output(param))
+            try
+            {
+                if (!convert.Output(param))
+                {
+                    errorNum = ErrorNum.CONVERTERROR;
+                    transResult = false;
+                    return;
+
+                }
+            }
+            catch (Exception e) when (!(e is ThreadAbortException))
             {
                 errorNum = ErrorNum.CONVERTERROR;
-                transResult = false;
                 return;
-
             }
             transResult=true;
         }
