@@ -148,13 +148,14 @@ namespace WXFD2P.Tests
             WXFD2PService service = Open(Sample("docx"));
             // An earlier success must not stand for the aborted conversion.
             Assert.True(service.Transform(Path.Combine(Folder, "before-abort.pdf")));
-            // A high resolution keeps the page rendering busy long enough to be aborted.
+            // A high resolution keeps the read-only conversion busy for about two seconds; the abort
+            // comes halfway through.
             service.SetPDFResolution(1200);
             string output = Path.Combine(Folder, "aborted.pdf");
             bool result = true;
             Thread client = new Thread(() => result = service.Transform(output, true));
             client.Start();
-            Thread.Sleep(2000);
+            Thread.Sleep(1000);
             service.Abort();
             Assert.True(client.Join(10000));
             Assert.False(result);
