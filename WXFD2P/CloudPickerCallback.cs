@@ -13,9 +13,9 @@ internal class CloudPickerCallback : IPickerCallback
 		failed = false;
 	}
 
-	public unsafe void SetResult(PickerResult* d)
+	public unsafe void SetResult(PickerResult* value)
 	{
-		result = d;
+		result = value;
 	}
 
 	/// <summary>

@@ -6,19 +6,19 @@ internal struct GcHandleWrapper
 {
 	private int handle;
 
-	public static unsafe void CopyHandle(GcHandleWrapper* b, GcHandleWrapper* c)
+	public static unsafe void CopyHandle(GcHandleWrapper* self, GcHandleWrapper* other)
 	{
-		GCHandle source = GCHandle.FromIntPtr(new IntPtr(c->handle));
+		GCHandle source = GCHandle.FromIntPtr(new IntPtr(other->handle));
 		// Allocates a second handle to the same target, so original and copy must each be freed
 		// with FreeHandle.
 		IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(source.Target));
-		b->handle = (int)copy.ToPointer();
+		self->handle = (int)copy.ToPointer();
 	}
 
-	public static unsafe void FreeHandle(GcHandleWrapper* b)
+	public static unsafe void FreeHandle(GcHandleWrapper* self)
 	{
-		GCHandle current = GCHandle.FromIntPtr(new IntPtr(b->handle));
+		GCHandle current = GCHandle.FromIntPtr(new IntPtr(self->handle));
 		current.Free();
-		b->handle = 0;
+		self->handle = 0;
 	}
 }

@@ -12,9 +12,9 @@ unsafe internal class PickerCallbackState: CloudStoragePicker.IPickerCallback
         faulted = false;
     }
 
-    public void SetCallback(NativeCallback * f)
+    public void SetCallback(NativeCallback * value)
     {
-        callback = f;
+        callback = value;
     }
 
     public void ResetCallback()

@@ -98,9 +98,9 @@ namespace WXFD2P.ConvertUtil
         /// </summary>
         protected String GetSystemTempDir()
         {
-            String encryptTemp = System.Environment.GetEnvironmentVariable("TEMP");
-            DirectoryInfo systemTmepDir = new DirectoryInfo(encryptTemp);
-            return systemTmepDir.FullName + "\\";
+            String systemTemp = System.Environment.GetEnvironmentVariable("TEMP");
+            DirectoryInfo systemTempDir = new DirectoryInfo(systemTemp);
+            return systemTempDir.FullName + "\\";
         }
 
     }
